@@ -1,0 +1,61 @@
+using System;
+using System.Text;
+
+namespace MiaoChuan
+{
+    static class Program
+    {
+        static void Main()
+        {
+            while (true)
+            {
+                Console.Title = "度盘秒传";
+                Console.WriteLine("直接把要秒传的文件或文件夹拖进来，按回车");
+                Console.Write(Environment.NewLine);
+                Console.Write("");
+
+                string path = Console.ReadLine();
+                Console.Write(Environment.NewLine);
+
+                // Dragging a path into the console wraps it in quotes when it contains spaces, so
+                // all quote characters are stripped.
+                string toolbox = ToolBox.Generate(path.Replace("\"", ""));
+                // Error results are recognised by their text, so a valid share line containing
+                // "出错了" in a file name would also be treated as an error.
+                if (toolbox == "请输入正确的路径" || toolbox.IndexOf("出错了") > -1)
+                {
+                    Console.WriteLine(toolbox);
+                    Console.Write(Environment.NewLine);
+
+                    continue;
+                }
+
+                Console.WriteLine("梦姬标准链接：");
+                Console.Write(Environment.NewLine);
+
+                Console.WriteLine(toolbox);
+                Console.Write(Environment.NewLine);
+
+                Console.WriteLine("一键转存链接：");
+                Console.Write(Environment.NewLine);
+
+                // The whole multi-line share text is UTF-8 encoded then Base64 encoded after the
+                // bdlink fragment.
+                Console.WriteLine("https://pan.baidu.com/#bdlink=" + toolbox.Base64Encrypt());
+                Console.Write(Environment.NewLine);
+            }
+        }
+
+
+        /// <summary>   
+        /// base64编码的扩展方法   
+        /// </summary>   
+        /// <param name="str"></param>   
+        /// <returns></returns>   
+        public static string Base64Encrypt(this string str)
+        {
+            //将字符串数据编码（指定编码方式）转换成byte[]数组  
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(str));
+        }
+    }
+}
