@@ -84,11 +84,10 @@ public class MiaoChuanTests : IDisposable
     [Fact]
     public void ReadErrorIsReportedWithItsMessage()
     {
-        Directory.CreateDirectory(Path.Combine(temp.FullName, "Broken"));
-        string missing = Path.Combine(temp.FullName, "gone.txt");
-        File.CreateSymbolicLink(Path.Combine(temp.FullName, "Broken", "link.txt"), missing);
+        string folder = Directory.CreateDirectory(Path.Combine(temp.FullName, "Broken")).FullName;
+        string link = Path.Combine(folder, "link.txt");
+        File.CreateSymbolicLink(link, Path.Combine(temp.FullName, "gone.txt"));
 
-        Assert.Equal("出错了！Could not find file '" + Path.Combine(temp.FullName, "Broken", "link.txt") + "'.",
-            ToolBox.Generate(Path.Combine(temp.FullName, "Broken")));
+        Assert.Equal("出错了！Could not find file '" + link + "'.", ToolBox.Generate(folder));
     }
 }
