@@ -45,19 +45,17 @@ class ToolBox
                 {
                     if (item.Length < 5120 * 1024 / 20)
                     {
-                        // Relative name is the folder's own name plus the path with the dropped
-                        // root removed and backslashes turned into forward slashes, e.g.
-                        // Photos/a/b.jpg. Replace removes every occurrence of the root text, not
-                        // only the leading one.
+                        // Relative name is the folder's own name plus the path below the dropped
+                        // root with backslashes turned into forward slashes, e.g. Photos/a/b.jpg.
                         strValue += FileMD5(item.FullName).ToUpper() + "#" +
                             FileMD5(item.FullName).ToUpper() + "#" +
-                            item.Length.ToString() + "#" + directory.Name + item.FullName.Replace(path, "").Replace(@"\", "/") + Environment.NewLine;
+                            item.Length.ToString() + "#" + directory.Name + "/" + Path.GetRelativePath(directory.FullName, item.FullName).Replace(@"\", "/") + Environment.NewLine;
 
                     }
                     else
                     {
                         strValue += FileMD5(item.FullName).ToUpper() + "#" + SliceMD5(item.FullName).ToUpper() + "#" +
-                        item.Length.ToString() + "#" + directory.Name + item.FullName.Replace(path, "").Replace(@"\", "/") + Environment.NewLine;
+                        item.Length.ToString() + "#" + directory.Name + "/" + Path.GetRelativePath(directory.FullName, item.FullName).Replace(@"\", "/") + Environment.NewLine;
                     }
                 }
 
@@ -98,12 +96,9 @@ class ToolBox
     {
         using FileStream fileStream = new(path, FileMode.Open, FileAccess.Read);
         using BinaryReader binaryReader = new(fileStream);
-        // Exactly 262144 bytes; callers only pass files at least this long, so the buffer is
-        // filled.
-        var bytes = new byte[1024 * 256];
-        // A single Read may return fewer bytes than requested, which would leave zeros in the tail
-        // of the hashed buffer.
-        binaryReader.Read(bytes, 0, bytes.Length);
+        // Exactly 262144 bytes; callers only pass files at least this long, and ReadBytes keeps
+        // reading until it has them all.
+        var bytes = binaryReader.ReadBytes(1024 * 256);
         return StreamToMD5(new MemoryStream(bytes));
     }
 

@@ -15,14 +15,14 @@ namespace MiaoChuan
                 Console.Write("");
 
                 string path = Console.ReadLine();
+                if (path == null) return;
                 Console.Write(Environment.NewLine);
 
                 // Dragging a path into the console wraps it in quotes when it contains spaces, so
                 // all quote characters are stripped.
                 string toolbox = ToolBox.Generate(path.Replace("\"", ""));
-                // Error results are recognised by their text, so a valid share line containing
-                // "出错了" in a file name would also be treated as an error.
-                if (toolbox == "请输入正确的路径" || toolbox.IndexOf("出错了") > -1)
+                // Error results are recognised by their leading text; share lines start with a hash.
+                if (toolbox == "请输入正确的路径" || toolbox.StartsWith("出错了"))
                 {
                     Console.WriteLine(toolbox);
                     Console.Write(Environment.NewLine);
