@@ -20,11 +20,11 @@ namespace MiaoChuan
 
                 // Dragging a path into the console wraps it in quotes when it contains spaces, so
                 // all quote characters are stripped.
-                string toolbox = ToolBox.Generate(path.Replace("\"", ""));
+                string shareText = ToolBox.Generate(path.Replace("\"", ""));
                 // Error results are recognised by their leading text; share lines start with a hash.
-                if (toolbox == "请输入正确的路径" || toolbox.StartsWith("出错了"))
+                if (shareText == "请输入正确的路径" || shareText.StartsWith("出错了"))
                 {
-                    Console.WriteLine(toolbox);
+                    Console.WriteLine(shareText);
                     Console.Write(Environment.NewLine);
 
                     continue;
@@ -33,7 +33,7 @@ namespace MiaoChuan
                 Console.WriteLine("梦姬标准链接：");
                 Console.Write(Environment.NewLine);
 
-                Console.WriteLine(toolbox);
+                Console.WriteLine(shareText);
                 Console.Write(Environment.NewLine);
 
                 Console.WriteLine("一键转存链接：");
@@ -41,7 +41,7 @@ namespace MiaoChuan
 
                 // The whole multi-line share text is UTF-8 encoded then Base64 encoded after the
                 // bdlink fragment.
-                Console.WriteLine("https://pan.baidu.com/#bdlink=" + toolbox.Base64Encrypt());
+                Console.WriteLine("https://pan.baidu.com/#bdlink=" + shareText.Base64Encrypt());
                 Console.Write(Environment.NewLine);
             }
         }
