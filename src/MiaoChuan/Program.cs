@@ -41,7 +41,7 @@ namespace MiaoChuan
 
                 // The whole multi-line share text is UTF-8 encoded then Base64 encoded after the
                 // bdlink fragment.
-                Console.WriteLine("https://pan.baidu.com/#bdlink=" + shareText.Base64Encrypt());
+                Console.WriteLine("https://pan.baidu.com/#bdlink=" + shareText.Base64Encode());
                 Console.Write(Environment.NewLine);
             }
         }
@@ -52,7 +52,7 @@ namespace MiaoChuan
         /// </summary>   
         /// <param name="str"></param>   
         /// <returns></returns>   
-        public static string Base64Encrypt(this string str)
+        public static string Base64Encode(this string str)
         {
             //将字符串数据编码（指定编码方式）转换成byte[]数组  
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(str));
