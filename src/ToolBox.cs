@@ -24,9 +24,9 @@ class ToolBox
                 FileInfo file = new(path);
 
                 //小于0.25M
-                if (file.Length < 5120 * 1024 / 20)
+                if (file.Length < 1024 * 256)
                 {
-                    // Below 262144 bytes (5120*1024/20) the slice would be the whole file, so the
+                    // Below 262144 bytes (1024*256) the slice would be the whole file, so the
                     // full MD5 is reused for both fields and the file is hashed twice.
                     return FileMD5(path).ToUpper() + "#" + FileMD5(path).ToUpper() + "#" + file.Length.ToString() + "#" + file.Name;
                 }
@@ -43,7 +43,7 @@ class ToolBox
 
                 foreach (FileInfo item in fi)
                 {
-                    if (item.Length < 5120 * 1024 / 20)
+                    if (item.Length < 1024 * 256)
                     {
                         // Relative name is the folder's own name plus the path below the dropped
                         // root with backslashes turned into forward slashes, e.g. Photos/a/b.jpg.
